@@ -1,0 +1,1 @@
+"_CreateObjectAx@8" = CreateObjectAx;

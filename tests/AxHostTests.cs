@@ -1,0 +1,22 @@
+using System.Runtime.InteropServices;
+using AxHostNET;
+using Xunit;
+
+public class AxHostTests
+{
+    [Fact]
+    public void EnableDynamicGivesTheHooksAnswerAndDisableGivesZero()
+    {
+        Assert.Equal(AxHost.AXHOST_ALL, AxHost.AxHostEnableDynamic(AxHost.AXHOST_ALL));
+        Assert.Equal(0u, AxHost.AxHostEnableDynamic(AxHost.AXHOST_DISABLE));
+    }
+
+    [Fact]
+    public void CreateObjectGivesComObjectForWellFormedNamesAndNullElse()
+    {
+        Assert.True(Marshal.IsComObject(AxHost.AxHostCreateObject("Shell.Explorer.2")));
+        Assert.True(Marshal.IsComObject(AxHost.AxHostCreateObject("{8856F961-340A-11D0-A96B-00C04FD705A2}")));
+        Assert.Null(AxHost.AxHostCreateObject(""));
+        Assert.Null(AxHost.AxHostCreateObject("not a name"));
+    }
+}
