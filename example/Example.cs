@@ -8,6 +8,7 @@ static class Example
 
     static void Main(string[] names)
     {
+        Console.WriteLine("AxHostEnable(AXHOST_ALL) = 0x{0:X}", AxHost.AxHostEnable(AxHost.AXHOST_ALL));
         Console.WriteLine("AxHostEnableDynamic(AXHOST_ALL) = 0x{0:X}", AxHost.AxHostEnableDynamic(AxHost.AXHOST_ALL));
         foreach (string name in names)
         {

@@ -48,7 +48,7 @@ namespace AxHostNET
         static extern bool FreeLibrary(IntPtr hModule);
 
         [DllImport(szHookDLL, CallingConvention = CallingConvention.StdCall)]
-        private static extern UInt32 AxHostEnable(UInt32 dwFlags = AXHOST_ENABLE);
+        public static extern UInt32 AxHostEnable(UInt32 dwFlags = AXHOST_ENABLE);
 
         public static UInt32 AxHostEnableDynamic(UInt32 dwFlags = AXHOST_ENABLE)
         {

@@ -5,6 +5,13 @@ using Xunit;
 public class AxHostTests
 {
     [Fact]
+    public void EnableGivesTheHookingInForce()
+    {
+        Assert.Equal(0x111u, AxHost.AxHostEnable(AxHost.AXHOST_ALL));
+        Assert.Equal(0u, AxHost.AxHostEnable(AxHost.AXHOST_DISABLE));
+    }
+
+    [Fact]
     public void EnableDynamicGivesTheHooksAnswerAndDisableGivesZero()
     {
         Assert.Equal(AxHost.AXHOST_ALL, AxHost.AxHostEnableDynamic(AxHost.AXHOST_ALL));
