@@ -123,7 +123,7 @@ namespace AxHostNET
         /// With no attribute, the delegate uses the platform default convention, stdcall on 32-bit
         /// Windows.
         /// </summary>
-        private delegate IntPtr pfCreateObjectAx(string lpcsGUIDorProgID, UInt32 dwFlags);
+        private delegate IntPtr pfCreateObjectAx([MarshalAs(UnmanagedType.LPWStr)] string lpcsGUIDorProgID, UInt32 dwFlags);
 
         public static Object AxHostCreateObjectDynamic(string szProgIDorCLSID, UInt32 dwFlags = AXHOST_ENABLE)
         {

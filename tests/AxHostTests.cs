@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using AxHostNET;
 using Xunit;
@@ -18,12 +19,17 @@ public class AxHostTests
         Assert.Equal(0u, AxHost.AxHostEnableDynamic(AxHost.AXHOST_DISABLE));
     }
 
-    [Fact]
-    public void CreateObjectGivesComObjectForWellFormedNamesAndNullElse()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void CreateObjectGivesComObjectForWellFormedNamesAndNullElse(bool dynamic)
     {
-        Assert.True(Marshal.IsComObject(AxHost.AxHostCreateObject("Shell.Explorer.2")));
-        Assert.True(Marshal.IsComObject(AxHost.AxHostCreateObject("{8856F961-340A-11D0-A96B-00C04FD705A2}")));
-        Assert.Null(AxHost.AxHostCreateObject(""));
-        Assert.Null(AxHost.AxHostCreateObject("not a name"));
+        Func<string, object> create = dynamic
+            ? (Func<string, object>)(name => AxHost.AxHostCreateObjectDynamic(name))
+            : name => AxHost.AxHostCreateObject(name);
+        Assert.True(Marshal.IsComObject(create("Shell.Explorer.2")));
+        Assert.True(Marshal.IsComObject(create("{8856F961-340A-11D0-A96B-00C04FD705A2}")));
+        Assert.Null(create(""));
+        Assert.Null(create("not a name"));
     }
 }
