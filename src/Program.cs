@@ -111,6 +111,7 @@ namespace AxHostNET
                     throw new System.SystemException();
 	            }
                 oAX = Marshal.GetObjectForIUnknown(ip);
+                Marshal.Release(ip);
             }
             catch
             {
@@ -147,6 +148,7 @@ namespace AxHostNET
                                 throw new System.SystemException();
                             }
                             oAX = Marshal.GetObjectForIUnknown(ip);
+                            Marshal.Release(ip);
                         }
                         catch
                         {

@@ -27,7 +27,10 @@ public class AxHostTests
         Func<string, object> create = dynamic
             ? (Func<string, object>)(name => AxHost.AxHostCreateObjectDynamic(name))
             : name => AxHost.AxHostCreateObject(name);
-        Assert.True(Marshal.IsComObject(create("Shell.Explorer.2")));
+        object o = create("Shell.Explorer.2");
+        Assert.True(Marshal.IsComObject(o));
+        // The wrapper holds the only reference left to the native object.
+        Assert.Equal(1, Marshal.Release(Marshal.GetIUnknownForObject(o)));
         Assert.True(Marshal.IsComObject(create("{8856F961-340A-11D0-A96B-00C04FD705A2}")));
         Assert.Null(create(""));
         Assert.Null(create("not a name"));
