@@ -26,10 +26,7 @@ namespace AxHostNET
         /// </summary>
         public const uint AXHOST_ENABLE = AXHOST_SYSTEM_DEFAULT | AXHOST_32 | AXHOST_64;
 
-        /// <summary>
-        /// This has the same bits as AXHOST_32 | AXHOST_64, 0x010 | 0x100 = 0x110.
-        /// </summary>
-        public const uint AXHOST_OUTPROC = 0x00000100 | 0x00000010;
+        public const uint AXHOST_OUTPROC = AXHOST_64 | AXHOST_32;
 
         public const uint AXHOST_MULTI_32 = 0x00001000;
         public const uint AXHOST_MULTI_64 = 0x00010000;
