@@ -49,7 +49,7 @@ namespace AxHostNET
 
         public static UInt32 AxHostEnableDynamic(UInt32 dwFlags = AXHOST_ENABLE)
         {
-            UInt32 i = 0;
+            UInt32 dwResult = 0;
 
             // GetModuleHandle adds no reference, so an already loaded module is reused without
             // counting it twice.
@@ -77,11 +77,11 @@ namespace AxHostNET
 
                     if (p != IntPtr.Zero)
 		            {
-                        pfAxHostEnable femp = (pfAxHostEnable)Marshal.GetDelegateForFunctionPointer(
+                        pfAxHostEnable fnAxHostEnable = (pfAxHostEnable)Marshal.GetDelegateForFunctionPointer(
                             p, typeof(pfAxHostEnable));
-                    	if (femp != null)
+                    	if (fnAxHostEnable != null)
                         {
-                            i = femp(dwFlags);
+                            dwResult = fnAxHostEnable(dwFlags);
                         }
 		            }
 	            }
@@ -89,7 +89,7 @@ namespace AxHostNET
 
             // Stays 0 when the module or the export cannot be found. Otherwise it holds what
             // AxHostEnable returned.
-            return i;
+            return dwResult;
         }
 
         [DllImport(szHostDLL, EntryPoint = szCreateObjectAxFunc, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
@@ -133,13 +133,13 @@ namespace AxHostNET
                 IntPtr ip = GetProcAddress(hHostDLL, szCreateObjectAxFunc);
                 if (ip != IntPtr.Zero)
                 {
-                    pfCreateObjectAx femp = (pfCreateObjectAx)Marshal.GetDelegateForFunctionPointer(
+                    pfCreateObjectAx fnCreateObjectAx = (pfCreateObjectAx)Marshal.GetDelegateForFunctionPointer(
                                                     ip, typeof(pfCreateObjectAx));
-                    if (femp != null)
+                    if (fnCreateObjectAx != null)
                     {
                         try
                         {
-                            ip = femp(szProgIDorCLSID, dwFlags);
+                            ip = fnCreateObjectAx(szProgIDorCLSID, dwFlags);
                             if (ip == IntPtr.Zero)
                             {
                                 throw new System.SystemException();
